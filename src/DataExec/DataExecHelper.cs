@@ -273,7 +273,7 @@ namespace DataCollectServer.DataExec
                 }
                 else
                 {
-                    bReturn = bool.Parse(sss.AsSpan(channel, 1));
+                    bReturn = bool.Parse(sss.Substring(channel, 1));
                 }
             }
             catch (Exception)
