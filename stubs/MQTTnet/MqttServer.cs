@@ -33,8 +33,8 @@ namespace MQTTnet.Server
 {
     public class MqttServerOptions
     {
-        public bool DefaultEndpointEnabled { get; set; }
-        public int DefaultEndpointPort { get; set; } = 1883;
+        internal bool DefaultEndpointEnabled { get; set; }
+        internal int DefaultEndpointPort { get; set; } = 1883;
     }
 
     public class MqttServerOptionsBuilder
