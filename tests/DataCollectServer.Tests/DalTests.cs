@@ -122,5 +122,5 @@ public class DalTests
         Assert.Empty(Db.SqlTable("SELECT * FROM 历史记录_009120_2099").Rows);
     }
 
-    static string[] Tables(string like) => Db.SqlTable($"SELECT table_name FROM information_schema.tables WHERE table_schema=DATABASE() AND table_name LIKE '{like}'").Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
+    static string[] Tables(string like) => Db.SqlTable("SELECT table_name FROM information_schema.tables WHERE table_schema=DATABASE() AND table_name LIKE @p0", like).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
 }

@@ -21,7 +21,7 @@ public class ExecDataTests
         return body.Concat(DataCRCValidation.CRCCalc(body)).ToArray();
     }
 
-    static DataRow State(int id) => Db.SqlTable($"SELECT * FROM 全局状态 WHERE 设备ID={id}").Rows.Cast<DataRow>().Single();
+    static DataRow State(int id) => Db.SqlTable("SELECT * FROM 全局状态 WHERE 设备ID=@p0", id).Rows.Cast<DataRow>().Single();
 
     static DataTable History(int id) => Db.SqlTable($"SELECT * FROM {Db.History(id)}");
 
