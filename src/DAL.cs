@@ -800,11 +800,11 @@ namespace DataCollectServer
 
         /// <summary>
         /// Evaluates a boolean expression string with DataTable.Compute. The result must be a
-        /// boolean.
+        /// boolean; an expression that does not evaluate to one gives false.
         /// </summary>
         private static bool LogicEx(string vStrLogic)
         {
-            bool flag = true;
+            bool flag = false;
             try
             {
                 DataTable dataTable = new DataTable();

@@ -142,6 +142,7 @@ namespace DataCollectServer
             }
             catch (Exception e)
             {
+                conn.Close();
                 throw e;
             }
         }
@@ -174,6 +175,7 @@ namespace DataCollectServer
             }
             catch (Exception e)
             {
+                conn.Close();
                 throw e;
             }
         }

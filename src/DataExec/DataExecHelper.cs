@@ -209,8 +209,8 @@ namespace DataCollectServer.DataExec
         /// </summary>
         private static float ByteToFloat(byte[] vBytPayload,int offset,int len)
         {
-            // -999 is returned when the bytes cannot be read, e.g. when offset + len runs past the
-            // array.
+            // Bytes that cannot be read, e.g. when offset + len runs past the array, throw to
+            // ExecData, which shows the error and stores nothing.
             float fReturn = -999;
             try
             {
@@ -222,7 +222,7 @@ namespace DataCollectServer.DataExec
             }
             catch(Exception ex)
             {
-
+                throw;
             }
 
             return fReturn;
@@ -232,7 +232,7 @@ namespace DataCollectServer.DataExec
         /// </summary>
         private static float ByteToSixten(byte[] vBytPayload, int offset, int len)
         {
-            // -999 on failure; after the callers' 0.01 scaling that shows up as -9.99.
+            // A short payload throws to ExecData, like ByteToFloat.
             float fReturn = -999;
             try
             {
@@ -243,7 +243,7 @@ namespace DataCollectServer.DataExec
             }
             catch(Exception ex)
             {
-
+                throw;
             }
 
             return fReturn;
@@ -264,16 +264,16 @@ namespace DataCollectServer.DataExec
                 }
                 string FinalDatStr = BitConverter.ToString(vBytPayload, offset, len).Replace("-", "");
                 uint v = Convert.ToUInt32(FinalDatStr, 16);
-                // The binary text has no leading zeros, so channel counts from the highest set
-                // bit, not from bit 0.
-                string sss = Convert.ToString(v, 2);
+                // The binary text is padded to len bytes, so channel 0 is the highest bit of the
+                // data.
+                string sss = Convert.ToString(v, 2).PadLeft(len * 8, '0');
                 if (channel < 0 || channel > sss.Length - 1)
                 {
 
                 }
                 else
                 {
-                    bReturn = bool.Parse(sss.Substring(channel, 1));
+                    bReturn = sss.Substring(channel, 1) == "1";
                 }
             }
             catch (Exception)

@@ -11,7 +11,8 @@ public class DalTests
 {
     /// <summary>
     /// Lake 900, station 901 and its data points 9011 (client C901, topic up, station 1) and 9012
-    /// (client C901, topic down, station 2); data point 9011 alarms above 10 and below 2.
+    /// (client C901, topic down, station 2); data point 9011 alarms above 10 and below 2, and has a
+    /// third threshold whose alarm type is missing, which never alarms.
     /// </summary>
     static void SeedPoints()
     {
@@ -27,7 +28,7 @@ public class DalTests
         Db.My("INSERT INTO t_dxh_point (PointUID,LakesUID,PointCode,OnLineStatus) VALUES (901,900,'P901',0)");
         Db.My("INSERT INTO t_dxh_point_data_set (DataPointUID,PointUID,DataPointName,ClientID,Topic,StationAddress,DataTyype) VALUES (9011,901,'水位','C901','up','1','float'),(9012,901,'空高','C901','down','2','float')");
         Db.My("INSERT INTO t_dxh_alarm_type (AlarmTypeUID,AlarmTypeName,AlarmTypeOperator) VALUES (901,'超上限','>'),(902,'超下限','<')");
-        Db.My("INSERT INTO t_dxh_point_alarm_set (DataPointUID,AlarmType,AlarmValue) VALUES (9011,901,10),(9011,902,2)");
+        Db.My("INSERT INTO t_dxh_point_alarm_set (DataPointUID,AlarmType,AlarmValue) VALUES (9011,901,10),(9011,902,2),(9011,903,0)");
     }
 
     static DataTable Alarms() => Db.MyTable("SELECT * FROM t_dxh_alarm_record WHERE DataPointUID=9011 ORDER BY AlarmRecordUID");

@@ -55,4 +55,16 @@ public class MySqlHelperTests
         }
         Assert.Single(Db.MyTable("SELECT * FROM t_dxh_lakes WHERE LakesCode LIKE 'H9%'").Rows);
     }
+
+    [Fact]
+    public void AFailedQueryReleasesItsConnection()
+    {
+        // One pooled connection: a leaked one would make the next call wait for the pool in vain.
+        string strOne = strConn + ";Max Pool Size=1;Connection Timeout=3";
+
+        Assert.ThrowsAny<MySqlException>(() => MySqlHelper.GetDataSet(strOne, CommandType.Text, "SELECT * FROM 无此表"));
+        Assert.NotNull(MySqlHelper.ExecuteScalar(strOne, CommandType.Text, "SELECT 1"));
+        Assert.ThrowsAny<MySqlException>(() => MySqlHelper.GetDataTable(strOne, CommandType.Text, "SELECT * FROM 无此表"));
+        Assert.NotNull(MySqlHelper.ExecuteScalar(strOne, CommandType.Text, "SELECT 1"));
+    }
 }
