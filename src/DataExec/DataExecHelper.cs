@@ -31,7 +31,6 @@ namespace DataCollectServer.DataExec
                     return "数据校验失败！";
                 }
 
-                string strData = vBytPayload[0].ToString("X2");
                 DataTable dt = DAL.GetEquipInfo(vStrClientId);
                 if (dt == null || dt.Rows.Count <= 0)
                 {
@@ -86,25 +85,25 @@ namespace DataCollectServer.DataExec
 
                         // Both sensors of one gate resolve to the same equipment id, so they share
                         // a single MdlZhaZhan entry.
-                        Model.MdlZhaZhan mChaZhan =ZhaZhans.Find(item => item.EquipId == mIntEquipID);
+                        Model.MdlZhaZhan mZhaZhan =ZhaZhans.Find(item => item.EquipId == mIntEquipID);
                           
                         // Client ids ending in "-1" are the upstream sensor and use azgd1; every
                         // other id is treated as downstream and uses azgd2.
                         if(vStrClientId.EndsWith("-1"))
                         {
                             float zzsw = azgd1 - zzkg;
-                            if (mChaZhan==null)
+                            if (mZhaZhan==null)
                             {
-                                mChaZhan = new Model.MdlZhaZhan() { EquipId = mIntEquipID };
-                                ZhaZhans.Add(mChaZhan);
+                                mZhaZhan = new Model.MdlZhaZhan() { EquipId = mIntEquipID };
+                                ZhaZhans.Add(mZhaZhan);
                             }
                         
-                            mChaZhan.ZSCJSJ = DateTime.Now;
-                            mChaZhan.ZSSW = zzsw;
-                            mChaZhan.ZSKG = zzkg;
-                            mChaZhan.ZSDCDY = 12;
-                            mChaZhan.ZSXHZL = 22;
-                            mChaZhan.ZSXM = "关";
+                            mZhaZhan.ZSCJSJ = DateTime.Now;
+                            mZhaZhan.ZSSW = zzsw;
+                            mZhaZhan.ZSKG = zzkg;
+                            mZhaZhan.ZSDCDY = 12;
+                            mZhaZhan.ZSXHZL = 22;
+                            mZhaZhan.ZSXM = "关";
                             str = name + "-闸上液位：" + zzsw.ToString() + "-空高：" + zzkg.ToString();
 
                         }
@@ -113,26 +112,26 @@ namespace DataCollectServer.DataExec
 
                             float zxsw =  azgd2 - zzkg;
 
-                            if (mChaZhan == null)
+                            if (mZhaZhan == null)
                             {
-                                mChaZhan = new Model.MdlZhaZhan() { EquipId = mIntEquipID };
-                                ZhaZhans.Add(mChaZhan);
+                                mZhaZhan = new Model.MdlZhaZhan() { EquipId = mIntEquipID };
+                                ZhaZhans.Add(mZhaZhan);
                             }
-                                mChaZhan.ZXCJSJ = DateTime.Now;
-                            mChaZhan.ZXSW = zxsw;
-                            mChaZhan.ZXKG = zzkg;
-                            mChaZhan.ZXDCDY =12;
-                            mChaZhan.ZXXHZL = 22;
-                            mChaZhan.ZXXM = "关";
+                                mZhaZhan.ZXCJSJ = DateTime.Now;
+                            mZhaZhan.ZXSW = zxsw;
+                            mZhaZhan.ZXKG = zzkg;
+                            mZhaZhan.ZXDCDY =12;
+                            mZhaZhan.ZXXHZL = 22;
+                            mZhaZhan.ZXXM = "关";
                             str = name + "-闸下液位：" + zxsw.ToString() + "-空高：" + zzkg.ToString();
                         }
 
                         // Stores only when the model says both sides are ready (see MdlZhaZhan),
                         // then restarts its counting.
-                        if (mChaZhan.SaveFlag)
+                        if (mZhaZhan.SaveFlag)
                         {
-                            DAL.ZhaZhaCollectValue(mChaZhan);
-                            mChaZhan.Init();
+                            DAL.ZhaZhaCollectValue(mZhaZhan);
+                            mZhaZhan.Init();
                         }
                         #endregion
                         break;
@@ -145,10 +144,10 @@ namespace DataCollectServer.DataExec
                     case 7:
                         #region 管渠2
                         // Two 4-byte big-endian floats: bytes 3–6 and 7–10.
-                        float gqsw1 = ByteToFloat(vBytPayload, 7, 4);
-                        float gkkg1 = ByteToFloat(vBytPayload, 3, 4);
-                        DAL.GQSBCollectValue(mIntEquipID, DateTime.Now, "全部正常", "全部正常", "定时记录", gkkg1, 22, 12, gqsw1, "正常", "正常", "正常", "正常", "正常", "关", "正常", "正常");
-                        str = name + "-水位：" + gkkg1.ToString() + "_空高：" + gqsw1.ToString();
+                        float gkkg1 = ByteToFloat(vBytPayload, 7, 4);
+                        float gqsw1 = ByteToFloat(vBytPayload, 3, 4);
+                        DAL.GQSBCollectValue(mIntEquipID, DateTime.Now, "全部正常", "全部正常", "定时记录", gqsw1, 22, 12, gkkg1, "正常", "正常", "正常", "正常", "正常", "关", "正常", "正常");
+                        str = name + "-水位：" + gqsw1.ToString() + "_空高：" + gkkg1.ToString();
                         #endregion
                         break;
                     default:
