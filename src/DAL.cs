@@ -601,7 +601,7 @@ namespace DataCollectServer
         /// 闸站数据存储
         /// </summary>
         /// <param name="zhaZhan"></param>
-        public static void ZhaZhaCollectValue(MdlZhaZhan zhaZhan)
+        public static void ZhaZhanCollectValue(MdlZhaZhan zhaZhan)
         {
             try
             {

@@ -31,7 +31,7 @@ namespace DataCollectServer
                 PrepareCommand(cmd, conn, cmdType, cmdText, commandParameters);
                 int val = cmd.ExecuteNonQuery();
                 // Clearing detaches the passed SqlParameter objects, so the same array can be
-                // given to the next command, as ZhaZhaCollectValue does.
+                // given to the next command, as ZhaZhanCollectValue does.
                 cmd.Parameters.Clear();
                 return val;
             }

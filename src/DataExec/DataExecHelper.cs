@@ -130,7 +130,7 @@ namespace DataCollectServer.DataExec
                         // then restarts its counting.
                         if (mZhaZhan.SaveFlag)
                         {
-                            DAL.ZhaZhaCollectValue(mZhaZhan);
+                            DAL.ZhaZhanCollectValue(mZhaZhan);
                             mZhaZhan.Init();
                         }
                         #endregion
