@@ -10,32 +10,32 @@ namespace DataCollectServer.DataValidation
         /// </summary>
         public static byte[] CRCCalc(byte[] data)
         {
-            int num = 65535;
+            int intCrc = 0xFFFF;
 
             for (int i = 0; i < data.Length; i++)
             {
-                num ^= data[i];
+                intCrc ^= data[i];
 
                 for (int j = 0; j < 8; j++)
                 {
-                    int num2 = num & 1;
-                    num >>= 1;
+                    int intLowBit = intCrc & 1;
+                    intCrc >>= 1;
                     // Masking clears bit 15 after the shift, keeping the value in 16 bits.
-                    num &= 32767;
+                    intCrc &= 0x7FFF;
 
-                    if (num2 == 1)
+                    if (intLowBit == 1)
                     {
-                        num ^= 40961;
+                        intCrc ^= 0xA001;
                     }
 
-                    num &= 65535;
+                    intCrc &= 0xFFFF;
                 }
             }
 
             byte[] arrByte = new byte[2];
             // Result is low byte first, the order the CRC sits at the end of a Modbus frame.
-            arrByte[1] = (byte)(num >> 8 & 255);
-            arrByte[0] = (byte)(num & 255);
+            arrByte[1] = (byte)(intCrc >> 8 & 0xFF);
+            arrByte[0] = (byte)(intCrc & 0xFF);
 
             return arrByte;
         }
