@@ -10,10 +10,9 @@ namespace DataCollectServer
         /// <summary>
         /// Returns the connection unopened; the caller opens and disposes it.
         /// </summary>
-        public static MySqlConnection GetConnection(string connSting)
+        public static MySqlConnection GetConnection(string connectionString)
         {
-            MySqlConnection SqlConnObj = new MySqlConnection(connSting);
-            return SqlConnObj;
+            return new MySqlConnection(connectionString);
 
         }
         #region ExecuteNonQuery 方法
@@ -217,7 +216,7 @@ namespace DataCollectServer
             using (MySqlConnection conn = new MySqlConnection(connectionString))
             {
                 PrepareCommand(cmd, conn, null, cmdType, cmdText, commandParameters);
-                object val = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 // Parameters are not cleared here, so the passed MySqlParameter objects stay
                 // attached to this command.
                 return cmd.LastInsertedId;
