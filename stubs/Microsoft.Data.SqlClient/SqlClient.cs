@@ -68,7 +68,16 @@ namespace Microsoft.Data.SqlClient
             Inner = new MySqlConnection(new MySqlConnectionStringBuilder(connectionString) { CharacterSet = "utf8mb4" }.ConnectionString);
         }
         public ConnectionState State => Inner.State;
-        public void Open() => Inner.Open();
+        /// <summary>
+        /// Reads as SQL Server does by default (READ COMMITTED). MariaDB's REPEATABLE READ would
+        /// lock the rows that (SELECT MAX(ID)+1 FROM 全局状态) reads, so two devices inserting at
+        /// once would deadlock.
+        /// </summary>
+        public void Open()
+        {
+            Inner.Open();
+            new MySqlCommand("SET SESSION TRANSACTION ISOLATION LEVEL READ COMMITTED", Inner).ExecuteNonQuery();
+        }
         public void Close() => Inner.Close();
         public void Dispose() => Inner.Dispose();
     }
