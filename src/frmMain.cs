@@ -12,6 +12,10 @@ namespace DataCollectServer;
 public partial class frmMain : Form
 {
     private MqttServer mqttServer;
+    /// <summary>
+    /// 各设备的上报在各自的连接线程上到达；ExecData 的闸站缓存（ZhaZhans）不是线程安全的，逐条解释
+    /// </summary>
+    private static readonly object objExecLock = new object();
 
     public frmMain()
     {
@@ -54,7 +58,11 @@ public partial class frmMain : Form
     /// </summary>
     private Task MqttServer_InterceptingPublishAsync(InterceptingPublishEventArgs e)
     {
-        string str = DataExecHelper.ExecData(e.ClientId, e.ApplicationMessage.Topic, e.ApplicationMessage.Payload);
+        string str;
+        lock (objExecLock)
+        {
+            str = DataExecHelper.ExecData(e.ClientId, e.ApplicationMessage.Topic, e.ApplicationMessage.Payload);
+        }
         AddLog(e.ClientId + "：" + str);
         return Task.CompletedTask;
     }
