@@ -4,7 +4,7 @@ using Xunit;
 namespace DataCollectServer.Tests;
 
 /// <summary>
-/// Job 9: CRC-16/MODBUS over a frame, low byte first.
+/// CRC-16/MODBUS over a frame, low byte first.
 /// </summary>
 public class CrcTests
 {

@@ -4,7 +4,7 @@ using Xunit;
 namespace DataCollectServer.Tests;
 
 /// <summary>
-/// Jobs 3 to 7: data points, their values and alarms in netcoredev; the management tree, devices
+/// Data points, their values and alarms in netcoredev; the management tree, devices
 /// and yearly history tables on the SQL Server side.
 /// </summary>
 public class DalTests

@@ -6,7 +6,7 @@ using Xunit;
 namespace DataCollectServer.Tests;
 
 /// <summary>
-/// Job 2: a published Modbus frame through ExecData into 全局状态 and this year's history table.
+/// A published Modbus frame through ExecData into 全局状态 and this year's history table.
 /// </summary>
 public class ExecDataTests
 {

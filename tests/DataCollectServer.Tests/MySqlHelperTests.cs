@@ -6,7 +6,7 @@ using Xunit;
 namespace DataCollectServer.Tests;
 
 /// <summary>
-/// Job 8: every public method of MySqlHelper against netcoredev.
+/// Every public method of MySqlHelper against netcoredev.
 /// </summary>
 public class MySqlHelperTests
 {

@@ -7,8 +7,8 @@ using Xunit;
 namespace DataCollectServer.Tests;
 
 /// <summary>
-/// Jobs 1 to 3 through Program.Main and frmMain (needs a display, Xvfb in .ci/run): a device
-/// connects over TCP, publishes a frame as MQTT 3.1.1, and disconnects.
+/// The program as started, through Program.Main and frmMain (needs a display, Xvfb in .ci/run): a
+/// device connects over TCP, publishes a frame as MQTT 3.1.1, and disconnects.
 /// </summary>
 public class StartTests
 {
